@@ -18,14 +18,11 @@ public static class SqlHelper
         {
             cmd.CommandType = commandType;
             con.Open();
-            // MariaDB has no parameter defaults: the ones the call leaves out go as NULL.
-            if (commandType == CommandType.StoredProcedure)
+            // MariaDB has no parameter defaults: the procedure's parameters that the call leaves out go as NULL.
+            MySqlCommandBuilder.DeriveParameters(cmd);
+            foreach (MySqlParameter p in cmd.Parameters)
             {
-                MySqlCommandBuilder.DeriveParameters(cmd);
-                foreach (MySqlParameter p in cmd.Parameters)
-                {
-                    p.Value = DBNull.Value;
-                }
+                p.Value = DBNull.Value;
             }
             foreach (SqlParameter p in commandParameters)
             {

@@ -65,6 +65,7 @@ namespace Microsoft.Reporting.WebForms
 
         public void Refresh()
         {
+            // Nothing to fetch: the viewer renders what was set when the page renders.
         }
 
         internal void Render(HtmlTextWriter writer)
