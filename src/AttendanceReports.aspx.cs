@@ -23,11 +23,11 @@ using System.Configuration;
         clsGeneralInformation oClsGeneral = new clsGeneralInformation();
         Commom objComm = new Commom();
         /// <summary>
-        /// FormDate and ToDate are static, so every request writes to the same two values. Getdate
-        /// fills them just before each query or report that reads them.
+        /// FormDate and ToDate belong to this request. Getdate fills them just before each query or
+        /// report that reads them.
         /// </summary>
-        public static string FormDate;
-        public static string ToDate;
+        public string FormDate;
+        public string ToDate;
         /// <summary>
         /// The chosen and calendar scripts are registered on every request, including async
         /// postbacks from the lists. The plugins must be rebuilt over the markup that comes back.
@@ -220,14 +220,12 @@ using System.Configuration;
         {
             try
             {
-                FormDate = txtFromDate.Text;
-                string fromdate2 = FormDate.Split(' ')[0];
+                string fromdate2 = txtFromDate.Text.Split(' ')[0];
                 // ParseExact uses the invariant culture, so the server locale does not change how
                 // the day and month are read. Text in any other layout throws and goes to the
                 // catch below.
                 FormDate = string.IsNullOrEmpty(txtFromDate.Text) ? "1900-01-01" : DateTime.ParseExact(fromdate2, "dd-MM-yyyy", CultureInfo.InvariantCulture).ToString("yyyy-MM-dd");
-                ToDate = txttodate.Text;
-                string tdate = ToDate.Split(' ')[0];
+                string tdate = txttodate.Text.Split(' ')[0];
                 ToDate = string.IsNullOrEmpty(txttodate.Text) ? "1900-01-01" : DateTime.ParseExact(tdate, "dd-MM-yyyy", CultureInfo.InvariantCulture).ToString("yyyy-MM-dd");
             }
             catch (Exception ex)
@@ -648,7 +646,7 @@ using System.Configuration;
                                 selectedValues1 = selectedValues1.Substring(2);
                             }
                             // Getdate is called again so the class query uses the current text
-                            // boxes. The static dates may have been set by an earlier request.
+                            // boxes.
                             Getdate();
                             SqlParameter[] param = {
                                                     new SqlParameter("@Flag","SelectClass"),

@@ -138,10 +138,12 @@ public class AttendanceReportsTests
     }
 
     [Fact]
-    public void DateInAnotherLayout_IsShownAsAnAlert()
+    public void DateInAnotherLayout_IsShownAsAnAlert_AndAnotherUsersRangeIsNotUsed()
     {
+        Post(Get(), "ListYear", ("ListYear", Pick("0")), ("txttodate", Pick("31-03-2024")));
         string html = Post(Get(), "ListYear", ("ListYear", Pick("0")), ("txtFromDate", Pick("2024-06-01")));
         Assert.Matches("alert\\(\"[^\"]+\" \\);", html);
+        Assert.Equal(new[] { "0", "1", "2" }, Options(html, "LstddlUni"));
     }
 
     [Fact]
