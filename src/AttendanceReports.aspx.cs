@@ -345,7 +345,7 @@ using System.Configuration;
                                              new SqlParameter("@Fdate", FormDate),
                                              new SqlParameter("@Tdate",ToDate),
                                             };
-                    DataTable dt = SqlHelper.ExecuteDataset(con, CommandType.StoredProcedure, "AllAttendanceReportsProcedure", param.ToArray()).Tables[0];
+                    DataTable dt = SqlHelper.ExecuteDataset(con, CommandType.StoredProcedure, "AllAttendanceReportsProcedure", param).Tables[0];
                     LstddlUni.DataSource = dt;
                     LstddlUni.DataTextField = "UniversityName";
                     LstddlUni.DataValueField = "UniversityId";
