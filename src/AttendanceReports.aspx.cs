@@ -23,10 +23,10 @@ using System.Configuration;
         clsGeneralInformation oClsGeneral = new clsGeneralInformation();
         Commom objComm = new Commom();
         /// <summary>
-        /// FormDate and ToDate belong to this request. Getdate fills them just before each query or
+        /// FromDate and ToDate belong to this request. Getdate fills them just before each query or
         /// report that reads them.
         /// </summary>
-        public string FormDate;
+        public string FromDate;
         public string ToDate;
         /// <summary>
         /// The chosen and calendar scripts are registered on every request, including async
@@ -200,7 +200,7 @@ using System.Configuration;
             parameter[0] = new ReportParameter("AcademicYearCSV", AcademicCSV);
             parameter[1] = new ReportParameter("StreamIDCSV", StreamCSV);
             parameter[2] = new ReportParameter("SemesterIDCSV", SemCSV);
-            parameter[3] = new ReportParameter("Fdate", FormDate);
+            parameter[3] = new ReportParameter("Fdate", FromDate);
             parameter[4] = new ReportParameter("Tdate", ToDate);
             parameter[5] = new ReportParameter("SubjectIDCSV", SubCSV);
             parameter[6] = new ReportParameter("EmpcodeCSV", EmpCSV);
@@ -224,7 +224,7 @@ using System.Configuration;
                 // ParseExact uses the invariant culture, so the server locale does not change how
                 // the day and month are read. Text in any other layout throws and goes to the
                 // catch below.
-                FormDate = string.IsNullOrEmpty(txtFromDate.Text) ? "1900-01-01" : DateTime.ParseExact(fromdate2, "dd-MM-yyyy", CultureInfo.InvariantCulture).ToString("yyyy-MM-dd");
+                FromDate = string.IsNullOrEmpty(txtFromDate.Text) ? "1900-01-01" : DateTime.ParseExact(fromdate2, "dd-MM-yyyy", CultureInfo.InvariantCulture).ToString("yyyy-MM-dd");
                 string tdate = txttodate.Text.Split(' ')[0];
                 ToDate = string.IsNullOrEmpty(txttodate.Text) ? "1900-01-01" : DateTime.ParseExact(tdate, "dd-MM-yyyy", CultureInfo.InvariantCulture).ToString("yyyy-MM-dd");
             }
@@ -342,7 +342,7 @@ using System.Configuration;
                     Getdate();
                     SqlParameter[] param = {
                                              new SqlParameter("@Flag","SelectUniversity"),
-                                             new SqlParameter("@Fdate", FormDate),
+                                             new SqlParameter("@Fdate", FromDate),
                                              new SqlParameter("@Tdate",ToDate),
                                             };
                     DataTable dt = SqlHelper.ExecuteDataset(con, CommandType.StoredProcedure, "AllAttendanceReportsProcedure", param).Tables[0];
@@ -376,7 +376,7 @@ using System.Configuration;
 
                 // This is called in every branch so that the lists below are rebuilt or cleared
                 // even when this list came back empty.
-                BindDepartment();
+                BindInstitute();
 
             }
             catch (Exception)
@@ -385,7 +385,7 @@ using System.Configuration;
                 throw;
             }
         }
-        protected void BindDepartment()
+        protected void BindInstitute()
         {
           
             try
@@ -417,7 +417,7 @@ using System.Configuration;
                         List<SqlParameter> param = new List<SqlParameter>();
                         param.Add(new SqlParameter("@Flag", "SelectInstitute"));
                         param.Add(new SqlParameter("@UniversityIdCSV", selectedValues));
-                        param.Add(new SqlParameter("@Fdate", FormDate));
+                        param.Add(new SqlParameter("@Fdate", FromDate));
                         param.Add(new SqlParameter("@Tdate", ToDate));
                         DataTable dt = SqlHelper.ExecuteDataset(con, CommandType.StoredProcedure, "AllAttendanceReportsProcedure", param.ToArray()).Tables[0];
                         LstddlInst.DataSource = dt;
@@ -483,7 +483,7 @@ using System.Configuration;
                         List<SqlParameter> param = new List<SqlParameter>();
                         param.Add(new SqlParameter("@Flag", "SelectStream"));
                         param.Add(new SqlParameter("@InstituteIdCSV", selectedValues));
-                        param.Add(new SqlParameter("@Fdate", FormDate));
+                        param.Add(new SqlParameter("@Fdate", FromDate));
                         param.Add(new SqlParameter("@Tdate", ToDate));
                         DataTable dt = SqlHelper.ExecuteDataset(con, CommandType.StoredProcedure, "AllAttendanceReportsProcedure", param.ToArray()).Tables[0];
                         LstddlStream.DataSource = dt;
@@ -551,7 +551,7 @@ using System.Configuration;
                             List<SqlParameter> param = new List<SqlParameter>();
                             param.Add(new SqlParameter("@Flag", "SelectSemester"));
                             param.Add(new SqlParameter("@StreamIDCSV", selectedValues));
-                            param.Add(new SqlParameter("@Fdate", FormDate));
+                            param.Add(new SqlParameter("@Fdate", FromDate));
                             param.Add(new SqlParameter("@Tdate", ToDate));
                             DataTable dt = SqlHelper.ExecuteDataset(con, CommandType.StoredProcedure, "AllAttendanceReportsProcedure", param.ToArray()).Tables[0];
                             LstddlSem.DataSource = dt;
@@ -652,7 +652,7 @@ using System.Configuration;
                                                     new SqlParameter("@Flag","SelectClass"),
                                                     new SqlParameter("@AcademicYearCSV",selectedValuess),
                                                     new SqlParameter("@StreamIDCSV",selectedValues1),
-                                                    new SqlParameter("@Fdate", FormDate),
+                                                    new SqlParameter("@Fdate", FromDate),
                                                     new SqlParameter("@Tdate",ToDate),
                                              new SqlParameter("@SemesterIDCSV",selectedValues),
                                             };
@@ -747,7 +747,7 @@ using System.Configuration;
                                                     new SqlParameter("@Flag","SelecteEmployees"),
                                                     new SqlParameter("@AcademicYearCSV",selectedValuess),
                                                     new SqlParameter("@StreamIDCSV",selectedValues1),
-                                                    new SqlParameter("@Fdate", FormDate),
+                                                    new SqlParameter("@Fdate", FromDate),
                                                     new SqlParameter("@Tdate",ToDate),
                                              new SqlParameter("@ClassID",selectedValues),
                                             };
@@ -860,7 +860,7 @@ using System.Configuration;
                                                     new SqlParameter("@Flag","SelectSubject"),
                                                     new SqlParameter("@AcademicYearCSV",selectedValuess),
                                                     new SqlParameter("@StreamIDCSV",selectedValues12),
-                                                    new SqlParameter("@Fdate", FormDate),
+                                                    new SqlParameter("@Fdate", FromDate),
                                                     new SqlParameter("@Tdate",ToDate),
                                              new SqlParameter("@EmpcodeCSV",selectedValues1),
                                             };
@@ -949,7 +949,7 @@ using System.Configuration;
         {
             try
             {
-                BindDepartment();
+                BindInstitute();
             }
             catch (Exception ex)
             {
