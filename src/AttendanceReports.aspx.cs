@@ -40,7 +40,7 @@ using System.Configuration;
             // postbacks keep both through view state.
             if (!IsPostBack)
             {
-                SelectYear1();
+                SelectYear();
                 // Selectreport binds the report list. Selecting index 0 right after shows its
                 // first row until the user picks another.
                 Selectreport();
@@ -90,8 +90,8 @@ using System.Configuration;
 
             string StreamCSV = string.Join(",", LstddlStream.Items.Cast<ListItem>().Where(i => i.Selected).Select(i => i.Value));
             string[] StreamArray = StreamCSV.Split(',');
-            bool containsZero1 = StreamArray.Any(number => number.Trim() == "0");
-            if (containsZero1)
+            bool streamContainsZero = StreamArray.Any(number => number.Trim() == "0");
+            if (streamContainsZero)
             {
                 StreamCSV = string.Join(",", LstddlStream.Items.Cast<ListItem>().Select(i => i.Value));
             }
@@ -102,8 +102,8 @@ using System.Configuration;
 
             string SemCSV = string.Join(",", LstddlSem.Items.Cast<ListItem>().Where(i => i.Selected).Select(i => i.Value));
             string[] SemArray = SemCSV.Split(',');
-            bool containsZero2 = SemArray.Any(number => number.Trim() == "0");
-            if (containsZero2)
+            bool semContainsZero = SemArray.Any(number => number.Trim() == "0");
+            if (semContainsZero)
             {
                 SemCSV = string.Join(",", LstddlSem.Items.Cast<ListItem>().Select(i => i.Value));
             }
@@ -114,8 +114,8 @@ using System.Configuration;
 
             string SubCSV = string.Join(",", Lstddlsub.Items.Cast<ListItem>().Where(i => i.Selected).Select(i => i.Value));
             string[] SubArray = SubCSV.Split(',');
-            bool containsZero3 = SubArray.Any(number => number.Trim() == "0");
-            if (containsZero3)
+            bool subContainsZero = SubArray.Any(number => number.Trim() == "0");
+            if (subContainsZero)
             {
                 SubCSV = string.Join(",", Lstddlsub.Items.Cast<ListItem>().Select(i => i.Value));
             }
@@ -126,8 +126,8 @@ using System.Configuration;
 
             string ClassCSV = string.Join(",", LstddlClass.Items.Cast<ListItem>().Where(i => i.Selected).Select(i => i.Value));
             string[] ClassArray = ClassCSV.Split(',');
-            bool containsZero4 = ClassArray.Any(number => number.Trim() == "0");
-            if (containsZero4)
+            bool classContainsZero = ClassArray.Any(number => number.Trim() == "0");
+            if (classContainsZero)
             {
                 ClassCSV = string.Join(",", LstddlClass.Items.Cast<ListItem>().Select(i => i.Value));
             }
@@ -137,8 +137,8 @@ using System.Configuration;
             }
             string EmpCSV = string.Join(",", LstddlEmp.Items.Cast<ListItem>().Where(i => i.Selected).Select(i => i.Value));
             string[] EmpArray = EmpCSV.Split(',');
-            bool containsZero5 = EmpArray.Any(number => number.Trim() == "0");
-            if (containsZero5)
+            bool empContainsZero = EmpArray.Any(number => number.Trim() == "0");
+            if (empContainsZero)
             {
                 EmpCSV = string.Join(",", LstddlEmp.Items.Cast<ListItem>().Select(i => i.Value));
             }
@@ -220,11 +220,11 @@ using System.Configuration;
         {
             try
             {
-                string fromdate2 = txtFromDate.Text.Split(' ')[0];
+                string fdate = txtFromDate.Text.Split(' ')[0];
                 // ParseExact uses the invariant culture, so the server locale does not change how
                 // the day and month are read. Text in any other layout throws and goes to the
                 // catch below.
-                FromDate = string.IsNullOrEmpty(txtFromDate.Text) ? "1900-01-01" : DateTime.ParseExact(fromdate2, "dd-MM-yyyy", CultureInfo.InvariantCulture).ToString("yyyy-MM-dd");
+                FromDate = string.IsNullOrEmpty(txtFromDate.Text) ? "1900-01-01" : DateTime.ParseExact(fdate, "dd-MM-yyyy", CultureInfo.InvariantCulture).ToString("yyyy-MM-dd");
                 string tdate = txttodate.Text.Split(' ')[0];
                 ToDate = string.IsNullOrEmpty(txttodate.Text) ? "1900-01-01" : DateTime.ParseExact(tdate, "dd-MM-yyyy", CultureInfo.InvariantCulture).ToString("yyyy-MM-dd");
             }
@@ -623,35 +623,35 @@ using System.Configuration;
                             // The year CSV is rebuilt here and not passed down from
                             // BindUniversity, because this method also runs alone when the
                             // semester list changes.
-                            string selectedValuess = string.Join(",", ListYear.Items.Cast<ListItem>().Where(i => i.Selected).Select(i => i.Value));
-                            string[] selectedArrays = selectedValuess.Split(',');
-                            bool containsZeros = selectedArrays.Any(number => number.Trim() == "0");
-                            if (containsZeros)
+                            string yearValues = string.Join(",", ListYear.Items.Cast<ListItem>().Where(i => i.Selected).Select(i => i.Value));
+                            string[] yearArray = yearValues.Split(',');
+                            bool yearContainsZero = yearArray.Any(number => number.Trim() == "0");
+                            if (yearContainsZero)
                             {
-                                selectedValuess = string.Join(",", ListYear.Items.Cast<ListItem>().Select(i => i.Value));
+                                yearValues = string.Join(",", ListYear.Items.Cast<ListItem>().Select(i => i.Value));
                             }
-                            if (selectedValuess.StartsWith("0,"))
+                            if (yearValues.StartsWith("0,"))
                             {
-                                selectedValuess = selectedValuess.Substring(2);
+                                yearValues = yearValues.Substring(2);
                             }
-                            string selectedValues1 = string.Join(",", LstddlStream.Items.Cast<ListItem>().Where(i => i.Selected).Select(i => i.Value));
-                            string[] selectedArray1 = selectedValues1.Split(',');
-                            bool containsZero1 = selectedArray1.Any(number => number.Trim() == "0");
-                            if (containsZero1)
+                            string streamValues = string.Join(",", LstddlStream.Items.Cast<ListItem>().Where(i => i.Selected).Select(i => i.Value));
+                            string[] streamArray = streamValues.Split(',');
+                            bool streamContainsZero = streamArray.Any(number => number.Trim() == "0");
+                            if (streamContainsZero)
                             {
-                                selectedValues1 = string.Join(",", LstddlStream.Items.Cast<ListItem>().Select(i => i.Value));
+                                streamValues = string.Join(",", LstddlStream.Items.Cast<ListItem>().Select(i => i.Value));
                             }
-                            if (selectedValues1.StartsWith("0,"))
+                            if (streamValues.StartsWith("0,"))
                             {
-                                selectedValues1 = selectedValues1.Substring(2);
+                                streamValues = streamValues.Substring(2);
                             }
                             // Getdate is called again so the class query uses the current text
                             // boxes.
                             Getdate();
                             SqlParameter[] param = {
                                                     new SqlParameter("@Flag","SelectClass"),
-                                                    new SqlParameter("@AcademicYearCSV",selectedValuess),
-                                                    new SqlParameter("@StreamIDCSV",selectedValues1),
+                                                    new SqlParameter("@AcademicYearCSV",yearValues),
+                                                    new SqlParameter("@StreamIDCSV",streamValues),
                                                     new SqlParameter("@Fdate", FromDate),
                                                     new SqlParameter("@Tdate",ToDate),
                                              new SqlParameter("@SemesterIDCSV",selectedValues),
@@ -720,33 +720,33 @@ using System.Configuration;
 
 
 
-                            string selectedValuess = string.Join(",", ListYear.Items.Cast<ListItem>().Where(i => i.Selected).Select(i => i.Value));
-                            string[] selectedArrays = selectedValuess.Split(',');
-                            bool containsZeros = selectedArrays.Any(number => number.Trim() == "0");
-                            if (containsZeros)
+                            string yearValues = string.Join(",", ListYear.Items.Cast<ListItem>().Where(i => i.Selected).Select(i => i.Value));
+                            string[] yearArray = yearValues.Split(',');
+                            bool yearContainsZero = yearArray.Any(number => number.Trim() == "0");
+                            if (yearContainsZero)
                             {
-                                selectedValuess = string.Join(",", ListYear.Items.Cast<ListItem>().Select(i => i.Value));
+                                yearValues = string.Join(",", ListYear.Items.Cast<ListItem>().Select(i => i.Value));
                             }
-                            if (selectedValuess.StartsWith("0,"))
+                            if (yearValues.StartsWith("0,"))
                             {
-                                selectedValuess = selectedValuess.Substring(2);
+                                yearValues = yearValues.Substring(2);
                             }
-                            string selectedValues1 = string.Join(",", LstddlStream.Items.Cast<ListItem>().Where(i => i.Selected).Select(i => i.Value));
-                            string[] selectedArray1 = selectedValues1.Split(',');
-                            bool containsZero1 = selectedArray1.Any(number => number.Trim() == "0");
-                            if (containsZero1)
+                            string streamValues = string.Join(",", LstddlStream.Items.Cast<ListItem>().Where(i => i.Selected).Select(i => i.Value));
+                            string[] streamArray = streamValues.Split(',');
+                            bool streamContainsZero = streamArray.Any(number => number.Trim() == "0");
+                            if (streamContainsZero)
                             {
-                                selectedValues1 = string.Join(",", LstddlStream.Items.Cast<ListItem>().Select(i => i.Value));
+                                streamValues = string.Join(",", LstddlStream.Items.Cast<ListItem>().Select(i => i.Value));
                             }
-                            if (selectedValues1.StartsWith("0,"))
+                            if (streamValues.StartsWith("0,"))
                             {
-                                selectedValues1 = selectedValues1.Substring(2);
+                                streamValues = streamValues.Substring(2);
                             }
                             Getdate();
                             SqlParameter[] param = {
                                                     new SqlParameter("@Flag","SelecteEmployees"),
-                                                    new SqlParameter("@AcademicYearCSV",selectedValuess),
-                                                    new SqlParameter("@StreamIDCSV",selectedValues1),
+                                                    new SqlParameter("@AcademicYearCSV",yearValues),
+                                                    new SqlParameter("@StreamIDCSV",streamValues),
                                                     new SqlParameter("@Fdate", FromDate),
                                                     new SqlParameter("@Tdate",ToDate),
                                              new SqlParameter("@ClassID",selectedValues),
@@ -818,51 +818,51 @@ using System.Configuration;
                         {
                             selectedValues = selectedValues.Substring(2);
                         }
-                        string selectedValues1 = string.Join(",", LstddlEmp.Items.Cast<ListItem>().Where(i => i.Selected).Select(i => i.Value));
-                        string[] selectedArray1 = selectedValues1.Split(',');
-                        bool containsZero1 = selectedArray1.Any(number => number.Trim() == "0");
-                        if (containsZero1)
+                        string empValues = string.Join(",", LstddlEmp.Items.Cast<ListItem>().Where(i => i.Selected).Select(i => i.Value));
+                        string[] empArray = empValues.Split(',');
+                        bool empContainsZero = empArray.Any(number => number.Trim() == "0");
+                        if (empContainsZero)
                         {
-                            selectedValues1 = string.Join(",", LstddlEmp.Items.Cast<ListItem>().Select(i => i.Value));
+                            empValues = string.Join(",", LstddlEmp.Items.Cast<ListItem>().Select(i => i.Value));
                         }
-                        if (selectedValues1.StartsWith("0,"))
+                        if (empValues.StartsWith("0,"))
                         {
-                            selectedValues1 = selectedValues1.Substring(2);
+                            empValues = empValues.Substring(2);
                         }
 
 
-                        if (selectedValues.Length > 0 && selectedValues1.Length > 0)
+                        if (selectedValues.Length > 0 && empValues.Length > 0)
                         {
-                            string selectedValuess = string.Join(",", ListYear.Items.Cast<ListItem>().Where(i => i.Selected).Select(i => i.Value));
-                            string[] selectedArrays = selectedValuess.Split(',');
-                            bool containsZeros = selectedArrays.Any(number => number.Trim() == "0");
-                            if (containsZeros)
+                            string yearValues = string.Join(",", ListYear.Items.Cast<ListItem>().Where(i => i.Selected).Select(i => i.Value));
+                            string[] yearArray = yearValues.Split(',');
+                            bool yearContainsZero = yearArray.Any(number => number.Trim() == "0");
+                            if (yearContainsZero)
                             {
-                                selectedValuess = string.Join(",", ListYear.Items.Cast<ListItem>().Select(i => i.Value));
+                                yearValues = string.Join(",", ListYear.Items.Cast<ListItem>().Select(i => i.Value));
                             }
-                            if (selectedValuess.StartsWith("0,"))
+                            if (yearValues.StartsWith("0,"))
                             {
-                                selectedValuess = selectedValuess.Substring(2);
+                                yearValues = yearValues.Substring(2);
                             }
-                            string selectedValues12 = string.Join(",", LstddlStream.Items.Cast<ListItem>().Where(i => i.Selected).Select(i => i.Value));
-                            string[] selectedArray12 = selectedValues12.Split(',');
-                            bool containsZero12 = selectedArray12.Any(number => number.Trim() == "0");
-                            if (containsZero12)
+                            string streamValues = string.Join(",", LstddlStream.Items.Cast<ListItem>().Where(i => i.Selected).Select(i => i.Value));
+                            string[] streamArray = streamValues.Split(',');
+                            bool streamContainsZero = streamArray.Any(number => number.Trim() == "0");
+                            if (streamContainsZero)
                             {
-                                selectedValues12 = string.Join(",", LstddlStream.Items.Cast<ListItem>().Select(i => i.Value));
+                                streamValues = string.Join(",", LstddlStream.Items.Cast<ListItem>().Select(i => i.Value));
                             }
-                            if (selectedValues12.StartsWith("0,"))
+                            if (streamValues.StartsWith("0,"))
                             {
-                                selectedValues12 = selectedValues12.Substring(2);
+                                streamValues = streamValues.Substring(2);
                             }
                             Getdate();
                             SqlParameter[] param = {
                                                     new SqlParameter("@Flag","SelectSubject"),
-                                                    new SqlParameter("@AcademicYearCSV",selectedValuess),
-                                                    new SqlParameter("@StreamIDCSV",selectedValues12),
+                                                    new SqlParameter("@AcademicYearCSV",yearValues),
+                                                    new SqlParameter("@StreamIDCSV",streamValues),
                                                     new SqlParameter("@Fdate", FromDate),
                                                     new SqlParameter("@Tdate",ToDate),
-                                             new SqlParameter("@EmpcodeCSV",selectedValues1),
+                                             new SqlParameter("@EmpcodeCSV",empValues),
                                             };
                             DataTable dt = SqlHelper.ExecuteDataset(con, CommandType.StoredProcedure, "AllAttendanceReportsProcedure", param).Tables[0];
                             Lstddlsub.DataSource = dt;
@@ -909,7 +909,7 @@ using System.Configuration;
         /// empty until a year is picked. "ALL" is always inserted here, even when the table has no
         /// rows.
         /// </summary>
-        public void SelectYear1()
+        public void SelectYear()
         {
             try
             {
